@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using Xamarin.Forms;
+
+namespace QuaneTo.Converter
+{
+    public class ImagemMesaConverter : IValueConverter
+    {
+        /// <summary>
+        /// Maps table status to an image: "A" occupied, "C" comanda, anything else free; a null
+        /// value throws on ToString.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value.ToString().Equals("A"))
+            {
+                return "mesaocupada.png";
+            }
+            else if(value.ToString().Equals("C"))
+            {
+                return "mesacomanda.png";
+            }
+            else
+            {
+                return "mesalivre.png";
+            }
+        }
+
+        /// <summary>
+        /// Reverse conversion always yields the free-table image.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return "mesalivre.png";
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+
+namespace QuaneTo.Model
+{
+    /// <summary>
+    /// Cart header; ValorTotal is stored as set by callers and is not recomputed from Itens here.
+    /// </summary>
+    [Table("carrinho")]
+    public class Carrinho : EntidadeBasica
+    {
+        public decimal ValorTotal { get; set; }
+
+        [OneToMany(null, null)]
+        public List<CarrinhoItem> Itens { get; set; }
+    }
+}
