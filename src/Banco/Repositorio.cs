@@ -1,6 +1,5 @@
 using QuaneTo.Model;
 using SQLite;
-using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

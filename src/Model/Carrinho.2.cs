@@ -7,8 +7,7 @@ namespace QuaneTo.Model
     /// <summary>
     /// Cart header; ValorTotal is stored as set by callers and is not recomputed from Itens here.
     /// </summary>
-    [Table("carrinho")]
-    public class Carrinho : EntidadeBasica
+    public partial class Carrinho : EntidadeBasica
     {
         public decimal ValorTotal { get; set; }
 

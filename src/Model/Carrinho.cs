@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace QuaneTo.Model
 {
     [SQLite.Table("carrinho")]
-    public class Carrinho : EntidadeBasica
+    public partial class Carrinho : EntidadeBasica
     {
         CarrinhoServicos _carrinhoServicos;
         [Ignore]

@@ -5,25 +5,13 @@ using System.Collections.Generic;
 
 namespace QuaneTo.Model
 {
-    [Table("carrinhoitem")]
-    public class CarrinhoItem : EntidadeBasica
+    public partial class CarrinhoItem : EntidadeBasica
     {
-        private CarrinhoServicos _carrinhoServicos;
-
         private bool _isChecked;
 
         public int qtdEscolhida { get; set; } = 1;
 
         public decimal precoTotalProdSelecionado { get; set; }
-
-        /// <summary>
-        /// Each item builds its own CarrinhoServicos, so every instance the ORM materializes also
-        /// creates one.
-        /// </summary>
-        public CarrinhoItem()
-        {
-            _carrinhoServicos = new CarrinhoServicos();
-        }
 
         /// <summary>
         /// Unchecking an item resets its chosen quantity to 1, so a later re-check starts from 1
@@ -49,22 +37,5 @@ namespace QuaneTo.Model
         public string produto { get; set; }
 
         public string nomeProd { get; set; }
-
-        [ForeignKey(typeof(Carrinho))]
-        public int CarrinhoId { get; set; }
-
-        /// <summary>
-        /// The getter queries the cart by CarrinhoId on every read and the setter discards any
-        /// value, so assigning Carrinho never changes CarrinhoId.
-        /// </summary>
-        [ManyToOne(null, null)]
-        public Carrinho Carrinho
-        {
-            get { return _carrinhoServicos.BuscarCarrinho(x => x.Id == CarrinhoId); }
-            set { }
-        }
-
-        [OneToMany(null, null)]
-        public List<CarrinhoItemComposicao> CarrinhoItemComposicao { get; set; }
     }
 }

@@ -8,7 +8,7 @@ using System.Linq;
 namespace QuaneTo.Model
 {
     [SQLite.Table("carrinhoitem")]
-    public class CarrinhoItem : EntidadeBasica
+    public partial class CarrinhoItem : EntidadeBasica
     {
         CarrinhoServicos _carrinhoServicos;
         ProdutoServicos _produtoServicos;
