@@ -283,9 +283,10 @@ namespace QuaneTo.Servicos
 
                 _reposCarrinhoItemComp.UpdateVarios(Lista);
 
-                // The price is rebuilt from the product's base price each time, so calling this
-                // again does not add the extras twice.
-                _carrinhoItem.Preco = _carrinhoItem.Produto.Preco + ValorCalculado;
+                // The price is rebuilt from the product's base price and the extras each time, so
+                // calling this again does not add them twice; a "C" list leaves the extras' price.
+                if (Lista.FirstOrDefault().TipoComposicao == "S")
+                    _carrinhoItem.Preco = _carrinhoItem.Produto.Preco + ValorCalculado;
 
                 if(Lista.FirstOrDefault().TipoComposicao == "C")
                 {

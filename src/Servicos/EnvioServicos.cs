@@ -48,9 +48,9 @@ namespace QuaneTo.Servicos
             }
         }
 
-        public async Task EnviarTransferencia(Transferencia transferencia)
+        public async Task<bool> EnviarTransferencia(Transferencia transferencia)
         {
-            await this.EnviarTransferenciaAsync(transferencia);
+            return await this.EnviarTransferenciaAsync(transferencia);
         }
 
         private async Task<bool> EnviarPedidoAsync(Carrinho carrinho)
@@ -258,7 +258,7 @@ namespace QuaneTo.Servicos
                     testeEnvio = result != null && result.IsSuccessStatusCode ? true : false;
                 }
 
-                return true;
+                return testeEnvio;
             }
             catch (Exception)
             {
