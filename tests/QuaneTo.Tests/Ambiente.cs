@@ -4,6 +4,7 @@ using QuaneTo.Servicos;
 using QuaneTo.Servidor;
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -72,7 +73,7 @@ namespace QuaneTo.Tests
             await new ProdutoServicos().CarregarProdutos();
             await new ProdutosComposicaoServicos().CarregarProdutosComposicao();
             await new ObservacaoLctoServicos().CarregarObsLcto();
-            var login = Visivel<View.LoginPage>().BindingContext as ViewModel.LoginViewModel;
+            var login = (await Visivel<View.LoginPage>()).BindingContext as ViewModel.LoginViewModel;
             login.Login = "joao";
             login.Senha = "123";
             login.EntrarCommand.Execute(null);
@@ -80,12 +81,33 @@ namespace QuaneTo.Tests
             return app;
         }
 
-        public static T Visivel<T>() where T : Page
+        /// <summary>Waits for a page of type T on screen; navigation may finish later.</summary>
+        public static async Task<T> Visivel<T>() where T : Page
         {
-            return Assert.IsAssignableFrom<T>(Plataforma.Plataforma.PaginaVisivel);
+            await Esperar(() => Plataforma.Plataforma.PaginaVisivel is T);
+            return (T)Plataforma.Plataforma.PaginaVisivel;
         }
 
-        public static T Contexto<T>() => Assert.IsType<T>(Plataforma.Plataforma.PaginaVisivel.BindingContext);
+        /// <summary>Waits for a page whose view model is of type T on screen.</summary>
+        public static async Task<T> Contexto<T>()
+        {
+            await Esperar(() => Plataforma.Plataforma.PaginaVisivel?.BindingContext is T);
+            return (T)Plataforma.Plataforma.PaginaVisivel.BindingContext;
+        }
+
+        /// <summary>The first element of type T on the page, as laid out by its XAML.</summary>
+        public static T Procurar<T>(Element elemento) where T : Element
+        {
+            if (elemento is T achado)
+                return achado;
+            return elemento.LogicalChildren.Select(Procurar<T>).FirstOrDefault(x => x != null);
+        }
+
+        /// <summary>Chooses an item in the visible page's list, as a tap on its row does.</summary>
+        public static void Escolher(object item)
+        {
+            Procurar<ListView>(Plataforma.Plataforma.PaginaVisivel).SelectedItem = item;
+        }
 
         public static async Task Esperar(Func<bool> condicao)
         {

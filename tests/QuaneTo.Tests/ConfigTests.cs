@@ -11,10 +11,10 @@ namespace QuaneTo.Tests
 {
     public class ConfigTests
     {
-        static ConfigViewModel AbrirConfig()
+        static async Task<ConfigViewModel> AbrirConfig()
         {
-            Ambiente.Contexto<LoginViewModel>().AcessarConfigCommand.Execute(null);
-            return Ambiente.Contexto<ConfigViewModel>();
+            (await Ambiente.Contexto<LoginViewModel>()).AcessarConfigCommand.Execute(null);
+            return await Ambiente.Contexto<ConfigViewModel>();
         }
 
         [Fact]
@@ -23,7 +23,7 @@ namespace QuaneTo.Tests
             using (var ambiente = new Ambiente())
             {
                 ambiente.Abrir();
-                var config = AbrirConfig();
+                var config = await AbrirConfig();
                 config.Config.Endereco = "http://localhost:1234";
                 config.Config.ComandaVariavel = true;
                 config.Config.MesaFixa = false;
@@ -47,7 +47,7 @@ namespace QuaneTo.Tests
                 ambiente.Abrir();
 
                 // Server up: the form takes the server's settings and keeps the stored address.
-                var config = AbrirConfig();
+                var config = await AbrirConfig();
                 config.GoActionDefaultConfigCommand.Execute(null);
                 await Ambiente.Esperar(() => config.Config.VisualizaMesas);
                 Assert.Equal(ambiente.Endereco, config.Config.Endereco);

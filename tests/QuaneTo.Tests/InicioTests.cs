@@ -9,13 +9,13 @@ namespace QuaneTo.Tests
     public class InicioTests
     {
         [Fact]
-        public void SemLoginSalvoAbreALogin()
+        public async Task SemLoginSalvoAbreALogin()
         {
             using (var ambiente = new Ambiente())
             {
                 ambiente.Abrir();
 
-                Ambiente.Visivel<LoginPage>();
+                await Ambiente.Visivel<LoginPage>();
             }
         }
 
@@ -29,7 +29,7 @@ namespace QuaneTo.Tests
 
                 var menu = Assert.IsType<MenuPage>(((Xamarin.Forms.NavigationPage)app.MainPage).CurrentPage);
                 Assert.Contains("João", ((MenuViewModel)menu.BindingContext).TextoSair);
-                Ambiente.Visivel<MesaComandaPage>();
+                await Ambiente.Visivel<MesaComandaPage>();
 
                 // The login stays saved: the next start opens the menu.
                 app.SendSleep();
@@ -46,14 +46,14 @@ namespace QuaneTo.Tests
             using (var ambiente = new Ambiente())
             {
                 ambiente.Abrir();
-                var contexto = Ambiente.Contexto<LoginViewModel>();
+                var contexto = await Ambiente.Contexto<LoginViewModel>();
                 contexto.Login = login;
                 contexto.Senha = senha;
 
                 contexto.EntrarCommand.Execute(null);
 
                 await Ambiente.Esperar(() => contexto.Mensagem == mensagem);
-                Ambiente.Visivel<LoginPage>();
+                await Ambiente.Visivel<LoginPage>();
             }
         }
 
@@ -67,7 +67,7 @@ namespace QuaneTo.Tests
 
                 ((MenuViewModel)menu.BindingContext).SairCommand.Execute(null);
 
-                Ambiente.Visivel<LoginPage>();
+                await Ambiente.Visivel<LoginPage>();
                 Assert.Null(LoginServicos.Login().Login);
             }
         }

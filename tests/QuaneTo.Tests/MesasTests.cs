@@ -43,7 +43,7 @@ namespace QuaneTo.Tests
                 await ambiente.EnviarAoServidor(PedidosMesa3);
                 ambiente.Configurar(new Config { Endereco = ambiente.Endereco, VisualizaMesas = true });
                 await ambiente.AbrirLogado();
-                var pagina = Ambiente.Visivel<MesasPage>();
+                var pagina = await Ambiente.Visivel<MesasPage>();
                 var mesas = (MesasViewModel)pagina.BindingContext;
                 Assert.Empty(mesas.Mesas);
 
@@ -53,12 +53,12 @@ namespace QuaneTo.Tests
                 Assert.Equal("A", mesas.Mesas.Single(x => x.Codigo == 3).Status);
                 Assert.Equal("L", mesas.Mesas.Single(x => x.Codigo == 4).Status);
 
-                var grade = (FlowListView)((StackLayout)((StackLayout)pagina.Content).Children[1]).Children[0];
+                var grade = Ambiente.Procurar<FlowListView>(pagina);
                 Assert.Equal(2, grade.ItemsSource.Cast<object>().Count());
                 grade.FlowItemTappedCommand.Execute(mesas.Mesas.Single(x => x.Codigo == 4));
 
-                Ambiente.Visivel<MesaComandaPage>();
-                Assert.Equal("4", Ambiente.Contexto<MesaComandaViewModel>().Campo1);
+                await Ambiente.Visivel<MesaComandaPage>();
+                Assert.Equal("4", (await Ambiente.Contexto<MesaComandaViewModel>()).Campo1);
 
                 // Server down: an alert, and the stored tables stay.
                 ambiente.ApontarPara(ambiente.EnderecoParado);
@@ -79,7 +79,7 @@ namespace QuaneTo.Tests
             {
                 ambiente.Configurar(new Config { Endereco = ambiente.Endereco, MesaFixa = mesaFixa, ComandaVariavel = comandaVariavel, MesaVinculada = mesaVinculada });
                 await ambiente.AbrirLogado();
-                var entrada = Ambiente.Contexto<MesaComandaViewModel>();
+                var entrada = await Ambiente.Contexto<MesaComandaViewModel>();
                 Assert.Equal(placeHolder1, entrada.PlaceHolderCampo1);
                 Assert.True(entrada.Campo1Visible);
                 Assert.Equal(campo2Visivel, entrada.Campo2Visible);
@@ -88,7 +88,7 @@ namespace QuaneTo.Tests
                 entrada.AcessarContinuarCommand.Execute(null);
                 Assert.Equal("Informe um número válido em " + placeHolder1 + ".", entrada.Mensagem);
                 entrada.AcessarResumoCommand.Execute(null);
-                Ambiente.Visivel<MesaComandaPage>();
+                await Ambiente.Visivel<MesaComandaPage>();
 
                 entrada.Campo1 = "12";
                 entrada.Campo2 = campo2Visivel ? "x" : null;
@@ -103,15 +103,15 @@ namespace QuaneTo.Tests
                 entrada.AumentarNroPessoasCommand.Execute(null);
 
                 entrada.AcessarResumoCommand.Execute(null);
-                Assert.Equal("Mesa " + mesa + " | Comanda " + comanda, Ambiente.Contexto<ResumoMesaViewModel>().MesaComanda);
+                Assert.Equal("Mesa " + mesa + " | Comanda " + comanda, (await Ambiente.Contexto<ResumoMesaViewModel>()).MesaComanda);
                 await Application.Current.MainPage.Navigation.PopAsync();
 
                 // Continuar reaches the groups; a quick sale there opens the cart with these numbers.
                 entrada.AcessarContinuarCommand.Execute(null);
-                var grupos = Ambiente.Contexto<GruposViewModel>();
+                var grupos = await Ambiente.Contexto<GruposViewModel>();
                 grupos.CodProduto = "20";
                 grupos.VendaRapidoCommand.Execute(null);
-                Ambiente.Visivel<ItemDetalhePage>();
+                await Ambiente.Visivel<ItemDetalhePage>();
                 var carrinho = new CarrinhoServicos().BuscarCarrinho(x => x.Finalizado == false);
                 Assert.Equal(mesa, carrinho.Mesa);
                 Assert.Equal(comanda, carrinho.Comanda);
@@ -125,10 +125,10 @@ namespace QuaneTo.Tests
             using (var ambiente = new Ambiente())
             {
                 await ambiente.AbrirLogado();
-                var entrada = Ambiente.Contexto<MesaComandaViewModel>();
+                var entrada = await Ambiente.Contexto<MesaComandaViewModel>();
 
                 entrada.AcessarCapturaCodBarrasCommand.Execute(null);
-                var leitor = Ambiente.Visivel<ZXingScannerPage>();
+                var leitor = await Ambiente.Visivel<ZXingScannerPage>();
 
                 const int lado = 200;
                 var matriz = new ZXing.QrCode.QRCodeWriter().encode("27", ZXing.BarcodeFormat.QR_CODE, lado, lado);
@@ -150,13 +150,13 @@ namespace QuaneTo.Tests
             {
                 await ambiente.EnviarAoServidor(PedidosMesa3);
                 await ambiente.AbrirLogado();
-                var entrada = Ambiente.Contexto<MesaComandaViewModel>();
+                var entrada = await Ambiente.Contexto<MesaComandaViewModel>();
                 entrada.Campo1 = "3";
                 entrada.AcessarResumoCommand.Execute(null);
-                var resumo = Ambiente.Contexto<ResumoMesaViewModel>();
+                var resumo = await Ambiente.Contexto<ResumoMesaViewModel>();
                 await Ambiente.Esperar(() => !resumo.IsRunning && resumo.MesaResumo != null);
                 resumo.AcessarMesaComandaTransferenciaCommand.Execute(null);
-                var transferencia = Ambiente.Contexto<MesaComandaTransferenciaViewModel>();
+                var transferencia = await Ambiente.Contexto<MesaComandaTransferenciaViewModel>();
 
                 transferencia.GoToActionEnviarCommand.Execute(null);
                 Assert.Equal("Informe um número válido na mesa de destino.", transferencia.Mensagem);
@@ -192,7 +192,7 @@ namespace QuaneTo.Tests
             using (var ambiente = new Ambiente())
             {
                 await ambiente.AbrirLogado();
-                var entrada = Ambiente.Contexto<MesaComandaViewModel>();
+                var entrada = await Ambiente.Contexto<MesaComandaViewModel>();
                 Assert.Null(entrada.ImagemAlerta);
                 Assert.Null(entrada.ImagemCarrinho);
                 entrada.GoActionCarrinhoCommand.Execute(null);
@@ -210,13 +210,13 @@ namespace QuaneTo.Tests
                 Assert.Equal("carrinho.png", entrada.ImagemCarrinho);
                 Assert.Null(entrada.ImagemAlerta);
                 entrada.GoActionCarrinhoCommand.Execute(null);
-                Ambiente.Visivel<CarrinhoPage>();
+                await Ambiente.Visivel<CarrinhoPage>();
                 await Application.Current.MainPage.Navigation.PopAsync();
 
                 // Back on the entry screen, its appearing refreshes the icons.
                 servicos.FinalizarCarrinho(carrinho, carrinho.CarrinhoItem);
                 entrada.GoActionPedidoPendenteCommand.Execute(null);
-                Ambiente.Visivel<PedidosPendentePage>();
+                await Ambiente.Visivel<PedidosPendentePage>();
                 await Application.Current.MainPage.Navigation.PopAsync();
                 Assert.Equal("alerta.png", entrada.ImagemAlerta);
                 Assert.Null(entrada.ImagemCarrinho);
