@@ -1,8 +1,20 @@
 // The start program of the platform stand-in: creates the real App, prints the pages as they
 // appear and runs until its standard input closes; then the app goes to sleep, which stores its
 // properties. The data folder is QUANETO_DADOS, or the current folder.
+// Each input line is a touch on the visible page, made on its view model:
+//   Nome=valor        types valor into the field bound to Nome (Config.Endereco=... for a path)
+//   NomeCommand [n]   presses the button bound to that command (with row n of the list)
+//   linha n           taps row n of the page's list
+//   linha n Nome=v    sets Nome on row n (a row's switch: linha 2 IsChecked=false)
+//   ver Nome          prints a value of the view model
+//   voltar            the back button
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Windows.Input;
+using DLToolkit.Forms.Controls;
+using Xamarin.Forms;
 
 namespace QuaneTo.Plataforma
 {
@@ -14,11 +26,97 @@ namespace QuaneTo.Plataforma
 
             var app = Plataforma.CarregarAplicativo(new App());
 
-            while (Console.In.ReadLine() != null)
+            string linha;
+            while ((linha = Console.In.ReadLine()) != null)
             {
+                try
+                {
+                    Tocar(linha.Trim());
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("Erro: " + e.Message);
+                }
             }
 
             app.SendSleep();
+        }
+
+        static void Tocar(string linha)
+        {
+            var pagina = Plataforma.PaginaVisivel;
+            var partes = linha.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (partes.Length == 0)
+                return;
+            var contexto = Dono(pagina, partes[partes.Length > 1 && partes[0] == "ver" ? 1 : 0].Split('.', '=')[0]);
+
+            if (partes[0] == "voltar")
+                Application.Current.MainPage.Navigation.PopAsync();
+            else if (partes[0] == "ver")
+                Console.WriteLine(partes[1] + " = " + Valor(contexto, partes[1]));
+            else if (partes[0] == "linha" && partes.Length == 3)
+                Atribuir(Linha(pagina, int.Parse(partes[1])), partes[2]);
+            else if (partes[0] == "linha")
+                TocarLinha(pagina, Linha(pagina, int.Parse(partes[1])));
+            else if (linha.Contains("="))
+                Atribuir(contexto, linha);
+            else
+                ((ICommand)Valor(contexto, partes[0])).Execute(partes.Length > 1 ? Linha(pagina, int.Parse(partes[1])) : null);
+        }
+
+        /// <summary>
+        /// The view model that holds nome: the page's, or up the pages that hold it (the side
+        /// menu's commands, for a page inside MenuPage).
+        /// </summary>
+        static object Dono(Element elemento, string nome)
+        {
+            while (elemento != null && elemento.BindingContext?.GetType().GetProperty(nome) == null)
+                elemento = elemento.Parent;
+            return elemento?.BindingContext ?? Plataforma.PaginaVisivel.BindingContext;
+        }
+
+        /// <summary>The value at a path of property names and list positions (Itens.0.Nome).</summary>
+        static object Valor(object objeto, string caminho)
+        {
+            foreach (var nome in caminho.Split('.'))
+                objeto = int.TryParse(nome, out var n) ? ((IList)objeto)[n] : objeto.GetType().GetProperty(nome).GetValue(objeto);
+            return objeto;
+        }
+
+        static void Atribuir(object objeto, string atribuicao)
+        {
+            var nome = atribuicao.Substring(0, atribuicao.IndexOf('='));
+            var texto = atribuicao.Substring(nome.Length + 1);
+            var ponto = nome.LastIndexOf('.');
+            if (ponto >= 0)
+            {
+                objeto = Valor(objeto, nome.Substring(0, ponto));
+                nome = nome.Substring(ponto + 1);
+            }
+            var propriedade = objeto.GetType().GetProperty(nome);
+            propriedade.SetValue(objeto, Convert.ChangeType(texto, propriedade.PropertyType));
+        }
+
+        static ListView Lista(Element elemento)
+        {
+            return elemento as ListView ?? elemento.LogicalChildren.Select(Lista).FirstOrDefault(x => x != null);
+        }
+
+        /// <summary>Item n (from 0) of the page's list, as its rows show them.</summary>
+        static object Linha(Page pagina, int n)
+        {
+            var lista = Lista(pagina);
+            var itens = lista is FlowListView grade ? grade.FlowItemsSource : (IEnumerable)lista.ItemsSource;
+            return itens.Cast<object>().ElementAt(n);
+        }
+
+        static void TocarLinha(Page pagina, object item)
+        {
+            var lista = Lista(pagina);
+            if (lista is FlowListView grade)
+                grade.FlowItemTappedCommand?.Execute(item);
+            else
+                lista.SelectedItem = item;
         }
     }
 }
