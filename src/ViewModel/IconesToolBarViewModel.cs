@@ -1,4 +1,3 @@
-using QuaneTo.Model;
 using QuaneTo.Servicos;
 using QuaneTo.View;
 using System;

@@ -96,11 +96,14 @@ namespace QuaneTo.Plataforma
                         navegacao.Popped += (s, e) => Atualizar();
                         navegacao.PoppedToRoot += (s, e) => Atualizar();
                     }
-                    pagina.PropertyChanged += (s, e) =>
+                    else if (pagina is MasterDetailPage)
                     {
-                        if (e.PropertyName == nameof(MasterDetailPage.Detail))
-                            Atualizar();
-                    };
+                        pagina.PropertyChanged += (s, e) =>
+                        {
+                            if (e.PropertyName == nameof(MasterDetailPage.Detail))
+                                Atualizar();
+                        };
+                    }
                 }
 
                 if (pagina is NavigationPage nav)
