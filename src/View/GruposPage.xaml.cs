@@ -14,5 +14,20 @@ namespace QuaneTo.View
             // resolve against it.
             BindingContext = new GruposViewModel(mesa, comanda, nropessoas);
         }
+
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                var viewModel = BindingContext as GruposViewModel;
+                if (viewModel == null)
+                    return;
+                // Runs on every appearance, so the cart icon follows the items confirmed here.
+                if (viewModel.AtualizaIcoToolBarItemCommand.CanExecute(null))
+                    viewModel.AtualizaIcoToolBarItemCommand.Execute(null);
+            }
+            catch { }
+        }
     }
 }

@@ -71,8 +71,16 @@ namespace QuaneTo.Tests
 
                 if (mensagem == null)
                 {
-                    Assert.Equal("X-Burguer", (await Ambiente.Contexto<ItemDetalheViewModel>()).ProdutoNome);
+                    var detalhe = await Ambiente.Contexto<ItemDetalheViewModel>();
+                    Assert.Equal("X-Burguer", detalhe.ProdutoNome);
                     Assert.Equal(3, ItemAberto().Carrinho.Mesa);
+
+                    // Back on Grupos, its appearing shows the cart icon for the confirmed item.
+                    detalhe.GoToActionConfirmarCommand.Execute(null);
+                    await Ambiente.Visivel<GruposPage>();
+                    Assert.Equal("carrinho.png", grupos.ImagemCarrinho);
+                    grupos.GoActionCarrinhoCommand.Execute(null);
+                    await Ambiente.Visivel<CarrinhoPage>();
                 }
                 else
                 {
