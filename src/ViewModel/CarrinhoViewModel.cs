@@ -132,6 +132,8 @@ namespace QuaneTo.ViewModel
 
             IsRunning = true;
 
+            // Only finished items are sent: one left by the back button is dropped.
+            _carrinhoServicos.LimparItensAbertos();
             _carrinhoServicos.FinalizarCarrinho(_carrinho, CarrinhoItens);
             await _envioServicos.EnviarPedidoPendenteAsync(_carrinho);
 

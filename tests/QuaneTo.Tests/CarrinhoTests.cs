@@ -86,6 +86,8 @@ namespace QuaneTo.Tests
             {
                 await ambiente.AbrirLogado();
                 MontarCarrinho();
+                // An item left by the back button on its detail screen is not sent.
+                new CarrinhoServicos().IniciarItem(new ProdutoServicos().ConsultarVarios(x => x.Codigo == "31").Single());
                 var carrinho = await AbrirCarrinho();
                 if (!servidorNoAr)
                     ambiente.ApontarPara(ambiente.EnderecoParado);
