@@ -8,13 +8,18 @@
 //   linha n Nome=v    sets Nome on row n (a row's switch: linha 2 IsChecked=false)
 //   ver Nome          prints a value of the view model
 //   voltar            the back button
+//   camera FILE       the scanner's camera sees FILE, a binary grey PGM (P5, maximum 255):
+//                     camera mesa.pgm
 using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 using DLToolkit.Forms.Controls;
 using Xamarin.Forms;
+using ZXing.Net.Mobile.Forms;
 
 namespace QuaneTo.Plataforma
 {
@@ -52,6 +57,8 @@ namespace QuaneTo.Plataforma
 
             if (partes[0] == "voltar")
                 Application.Current.MainPage.Navigation.PopAsync();
+            else if (partes[0] == "camera")
+                Fotografar((ZXingScannerPage)pagina, linha.Substring(linha.IndexOf(' ') + 1).Trim());
             else if (partes[0] == "ver")
                 Console.WriteLine(partes[1] + " = " + Valor(contexto, partes[1]));
             else if (partes[0] == "linha" && partes.Length == 3)
@@ -108,6 +115,18 @@ namespace QuaneTo.Plataforma
             var lista = Lista(pagina);
             var itens = lista is FlowListView grade ? grade.FlowItemsSource : (IEnumerable)lista.ItemsSource;
             return itens.Cast<object>().ElementAt(n);
+        }
+
+        /// <summary>Hands the scanner the pixels of a binary PGM: P5, width, height, 255, one byte a pixel.</summary>
+        static void Fotografar(ZXingScannerPage leitor, string arquivo)
+        {
+            var bytes = File.ReadAllBytes(arquivo);
+            var cabecalho = Regex.Match(Encoding.ASCII.GetString(bytes, 0, Math.Min(bytes.Length, 64)), @"^P5\s+(\d+)\s+(\d+)\s+255\s");
+            if (!cabecalho.Success)
+                throw new InvalidDataException(arquivo + " não é um PGM binário (P5) de 255 tons");
+            int largura = int.Parse(cabecalho.Groups[1].Value), altura = int.Parse(cabecalho.Groups[2].Value);
+            var resultado = leitor.ProcessFrame(bytes.Skip(cabecalho.Length).Take(largura * altura).ToArray(), largura, altura);
+            Console.WriteLine(resultado == null ? "Nenhum código lido." : "Código lido: " + resultado.Text);
         }
 
         static void TocarLinha(Page pagina, object item)
