@@ -7,16 +7,16 @@ namespace QuaneTo.Converter
     public class ImagemMesaConverter : IValueConverter
     {
         /// <summary>
-        /// Maps table status to an image: "A" occupied, "C" comanda, anything else free; a null
-        /// value throws on ToString.
+        /// Maps table status to an image: "A" occupied, "C" comanda, anything else (null
+        /// included) free.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value.ToString().Equals("A"))
+            if ("A".Equals(value?.ToString()))
             {
                 return "mesaocupada.png";
             }
-            else if(value.ToString().Equals("C"))
+            else if("C".Equals(value?.ToString()))
             {
                 return "mesacomanda.png";
             }

@@ -1,4 +1,5 @@
 using DLToolkit.Forms.Controls;
+using QuaneTo.Banco;
 using QuaneTo.Model;
 using QuaneTo.Servicos;
 using QuaneTo.View;
@@ -42,10 +43,15 @@ namespace QuaneTo.Tests
             {
                 await ambiente.EnviarAoServidor(PedidosMesa3);
                 ambiente.Configurar(new Config { Endereco = ambiente.Endereco, VisualizaMesas = true });
+                new Repositorio<Mesa>().Save(new Mesa { Codigo = 7, Nome = "Mesa 07" });
                 await ambiente.AbrirLogado();
                 var pagina = await Ambiente.Visivel<MesasPage>();
                 var mesas = (MesasViewModel)pagina.BindingContext;
-                Assert.Empty(mesas.Mesas);
+                var grade = Ambiente.Procurar<FlowListView>(pagina);
+
+                // A stored table with no status shows as free.
+                var linha = ((ITemplatedItemsView<Cell>)grade).TemplatedItems[0];
+                Assert.Equal("mesalivre.png", ((FileImageSource)Ambiente.Procurar<Image>(((ViewCell)linha).View).Source).File);
 
                 mesas.GoActionAtualizarCommand.Execute(null);
 
@@ -53,7 +59,6 @@ namespace QuaneTo.Tests
                 Assert.Equal("A", mesas.Mesas.Single(x => x.Codigo == 3).Status);
                 Assert.Equal("L", mesas.Mesas.Single(x => x.Codigo == 4).Status);
 
-                var grade = Ambiente.Procurar<FlowListView>(pagina);
                 Assert.Equal(2, grade.ItemsSource.Cast<object>().Count());
                 grade.FlowItemTappedCommand.Execute(mesas.Mesas.Single(x => x.Codigo == 4));
 
