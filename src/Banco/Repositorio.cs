@@ -7,11 +7,13 @@ using System.Linq;
 namespace QuaneTo.Banco
 {
     /// <summary>
-    /// Generic repository; each method opens a new Database and disposes it before returning.
+    /// Generic repository; each method opens a new Database and disposes it before returning, and
+    /// between IniciarTransacao and its commit or rollback works on the transaction's connection.
     /// </summary>
     public class Repositorio<T> : IRepositorio<T> where T : EntidadeBasica, new()
     {
         private SQLiteConnection _conexao;
+        private Database _transacao;
 
         public Repositorio()
         { }
@@ -20,7 +22,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 // This instance is replaced at once by Table<T>().
                 var query = new TableQuery<T>(_conexao);
@@ -41,7 +43,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 _conexao.Delete(entidade);
             }
@@ -51,7 +53,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 // Returns null when no row has the id.
                 return _conexao.Table<T>().Where(x => x.Id == id).FirstOrDefault();
@@ -62,7 +64,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 // Insert fills the auto-increment Id back into the entity.
                 _conexao.Insert(entidade);
@@ -73,7 +75,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 _conexao.Update(entidade);
             }
@@ -83,7 +85,7 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 var query = new TableQuery<T>(_conexao);
 
@@ -103,21 +105,21 @@ namespace QuaneTo.Banco
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 _conexao.DeleteAll<T>();
             }
         }
 
         /// <summary>
-        /// Each row is updated separately with no transaction, so a failure midway leaves earlier
+        /// Each row is updated separately, so outside a transaction a failure midway leaves earlier
         /// rows updated.
         /// </summary>
         public void UpdateVarios(List<T> entidade)
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 foreach (var item in entidade)
                 {
@@ -127,13 +129,14 @@ namespace QuaneTo.Banco
         }
 
         /// <summary>
-        /// Rows are inserted one by one, so an exception partway keeps the earlier inserts.
+        /// Rows are inserted one by one, so outside a transaction an exception partway keeps the
+        /// earlier inserts.
         /// </summary>
         public void SaveVarios(List<T> entidade)
         {
             using (var banco = new Database())
             {
-                _conexao = banco.RetornConexao();
+                _conexao = (_transacao ?? banco).RetornConexao();
 
                 foreach (var item in entidade)
                 {
@@ -143,26 +146,25 @@ namespace QuaneTo.Banco
         }
 
         /// <summary>
-        /// The transaction is begun on a connection that is disposed when this method returns, so
-        /// it does not cover later calls that open their own connections.
+        /// The transaction's connection stays open until CommitTransacao or RollbackTransacao, and
+        /// this repository's calls in between use it.
         /// </summary>
         public void IniciarTransacao()
         {
-            using (var banco = new Database())
-            {
-                _conexao = banco.RetornConexao();
+            _transacao = new Database();
+            _conexao = _transacao.RetornConexao();
 
-                _conexao.BeginTransaction();
-            }
+            _conexao.BeginTransaction();
         }
 
         /// <summary>
-        /// Commit runs on a fresh connection opened just for this call.
+        /// Commit runs on the transaction's connection, which is then closed.
         /// </summary>
         public void CommitTransacao()
         {
-            using (var banco = new Database())
+            using (var banco = _transacao)
             {
+                _transacao = null;
                 _conexao = banco.RetornConexao();
 
                 _conexao.Commit();
@@ -170,12 +172,13 @@ namespace QuaneTo.Banco
         }
 
         /// <summary>
-        /// Rollback also runs on its own newly opened connection.
+        /// Rollback also runs on the transaction's connection, which is then closed.
         /// </summary>
         public void RollbackTransacao()
         {
-            using (var banco = new Database())
+            using (var banco = _transacao)
             {
+                _transacao = null;
                 _conexao = banco.RetornConexao();
 
                 _conexao.Rollback();

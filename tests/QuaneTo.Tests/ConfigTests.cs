@@ -1,3 +1,4 @@
+using QuaneTo.Banco;
 using QuaneTo.Model;
 using QuaneTo.Servicos;
 using QuaneTo.View;
@@ -94,6 +95,24 @@ namespace QuaneTo.Tests
                 Assert.True(config.VisualizaMesas);
                 Assert.Equal(ambiente.Endereco, config.Endereco);
                 Assert.NotEqual(default, config.DtHrUltAtualizacao);
+            }
+        }
+
+        [Fact]
+        public void TransacaoDesfeitaOuConfirmadaNoBanco()
+        {
+            using (new Ambiente())
+            {
+                var repositorio = new Repositorio<Grupo>();
+                repositorio.IniciarTransacao();
+                repositorio.Save(new Grupo { Nome = "Sobremesas" });
+                repositorio.RollbackTransacao();
+                Assert.Empty(repositorio.ConsultarVarios());
+
+                repositorio.IniciarTransacao();
+                repositorio.Save(new Grupo { Nome = "Sobremesas" });
+                repositorio.CommitTransacao();
+                Assert.Equal("Sobremesas", repositorio.ConsultarVarios().Single().Nome);
             }
         }
     }
