@@ -36,6 +36,7 @@ namespace QuaneTo.Banco
             catch (Exception ex)
             {
                 ex.ToString();
+                throw;
             }
         }
 

@@ -292,11 +292,11 @@ namespace QuaneTo.Servicos
                 {
                     // For standard ingredients the unchecked ones are the removed ones, one per
                     // line as "S/name".
-                    _carrinhoItem.ComposicaoPadrao = Text + string.Join($"{Environment.NewLine}" + Text, Lista.ToArray().Where(a => a.IsChecked != true).Select(x => x.nomeProdComposicao));
+                    _carrinhoItem.ComposicaoPadrao = string.Join($"{Environment.NewLine}", Lista.ToArray().Where(a => a.IsChecked != true).Select(x => Text + x.nomeProdComposicao));
                 }else
                 {
                     // Checked extras are listed one per line as "C/name quantity".
-                    _carrinhoItem.ComposicaoExtra = Text + string.Join($"{Environment.NewLine}" + Text, Lista.ToArray().Where(a => a.IsChecked == true).Select(x => x.nomeProdComposicao + " " + x.qtdComposicaoEscolhida));
+                    _carrinhoItem.ComposicaoExtra = string.Join($"{Environment.NewLine}", Lista.ToArray().Where(a => a.IsChecked == true).Select(x => Text + x.nomeProdComposicao + " " + x.qtdComposicaoEscolhida));
                 }
 
                 _reposCarrinhoItem.Update(_carrinhoItem);
@@ -394,19 +394,21 @@ namespace QuaneTo.Servicos
         /// <param name="item"></param>
         public void ExcluirItem(CarrinhoItem item)
         {
-            // Only the item row is deleted; its composition rows stay.
+            // The item row is deleted together with its compositions.
             _reposCarrinhoItem.Delete(item);
+            LimparComposicao(item);
         }
         /// <summary>
         /// Excliui o item pendente, parametro que salva o item no carrinho para caso o vendedor acidentalmente saia no pedido e depois entre novamente no carrinho ainda contem o pedido inacabado 
         /// </summary>
         public void ExcluirItemPendente()
         {
-            // Only one unfinished item is removed, and its compositions are not deleted.
+            // Only one unfinished item is removed, together with its compositions.
             var item = _reposCarrinhoItem.Consultar(x => x.ItemFinalizado == false);
             if (item != null)
             {
                 _reposCarrinhoItem.Delete(item);
+                LimparComposicao(item);
             }
         }
         #endregion
