@@ -7,8 +7,8 @@ using System.Linq;
 namespace QuaneTo.Banco
 {
     /// <summary>
-    /// Generic repository; each method opens a new Database and disposes it before returning, and
-    /// between IniciarTransacao and its commit or rollback works on the transaction's connection.
+    /// Generic repository; each method opens a new Database and disposes it before returning, except
+    /// between IniciarTransacao and its commit or rollback, where it works on the transaction's.
     /// </summary>
     public class Repositorio<T> : IRepositorio<T> where T : EntidadeBasica, new()
     {
@@ -20,9 +20,9 @@ namespace QuaneTo.Banco
 
         public List<T> ConsultarVarios(System.Linq.Expressions.Expression<Func<T, bool>> predicate = null)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 // This instance is replaced at once by Table<T>().
                 var query = new TableQuery<T>(_conexao);
@@ -41,9 +41,9 @@ namespace QuaneTo.Banco
 
         public void Delete(T entidade)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 _conexao.Delete(entidade);
             }
@@ -51,9 +51,9 @@ namespace QuaneTo.Banco
 
         public T ObterPorId(int id)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 // Returns null when no row has the id.
                 return _conexao.Table<T>().Where(x => x.Id == id).FirstOrDefault();
@@ -62,9 +62,9 @@ namespace QuaneTo.Banco
 
         public void Save(T entidade)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 // Insert fills the auto-increment Id back into the entity.
                 _conexao.Insert(entidade);
@@ -73,9 +73,9 @@ namespace QuaneTo.Banco
 
         public void Update(T entidade)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 _conexao.Update(entidade);
             }
@@ -83,9 +83,9 @@ namespace QuaneTo.Banco
 
         public T Consultar(System.Linq.Expressions.Expression<Func<T, bool>> predicate = null)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 var query = new TableQuery<T>(_conexao);
 
@@ -103,9 +103,9 @@ namespace QuaneTo.Banco
 
         public void DeleteAll()
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 _conexao.DeleteAll<T>();
             }
@@ -117,9 +117,9 @@ namespace QuaneTo.Banco
         /// </summary>
         public void UpdateVarios(List<T> entidade)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 foreach (var item in entidade)
                 {
@@ -134,9 +134,9 @@ namespace QuaneTo.Banco
         /// </summary>
         public void SaveVarios(List<T> entidade)
         {
-            using (var banco = new Database())
+            using (var banco = _transacao == null ? new Database() : null)
             {
-                _conexao = (_transacao ?? banco).RetornConexao();
+                _conexao = (banco ?? _transacao).RetornConexao();
 
                 foreach (var item in entidade)
                 {
