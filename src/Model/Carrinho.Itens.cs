@@ -11,7 +11,7 @@ namespace QuaneTo.Model
     {
         public decimal ValorTotal { get; set; }
 
-        [OneToMany(null, null)]
+        [OneToMany]
         public List<CarrinhoItem> Itens { get; set; }
     }
 }

@@ -61,7 +61,7 @@ namespace QuaneTo.Model
         /// Read live from the database by CarrinhoItemId each time; values assigned here are
         /// dropped.
         /// </summary>
-        [ManyToOne(null, null)]
+        [ManyToOne]
         public CarrinhoItem CarrinhoItem
         {
             get { return _carrinhoServicos.BuscarCarrinhoItem(x => x.Id == CarrinhoItemId); }

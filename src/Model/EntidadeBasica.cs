@@ -8,7 +8,7 @@ namespace QuaneTo.Model
     /// </summary>
     public class EntidadeBasica
     {
-        [PrimaryKey, AutoIncrementAttribute]
+        [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
 
         public DateTime DataHr { get; set; }

@@ -35,7 +35,7 @@ namespace QuaneTo.Model
         /// Reads compositions by matching produtoPai to Codigo, not by produtoId; the setter
         /// discards values.
         /// </summary>
-        [OneToMany(null, null)]
+        [OneToMany]
         public List<ProdutoComposicao> ProdutoComposicao
         {
             get

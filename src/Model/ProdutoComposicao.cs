@@ -35,7 +35,7 @@ namespace QuaneTo.Model
         [ForeignKey(typeof(Produto))]
         public int produtoId { get; set; }
 
-        [ManyToOne(null, null)]
+        [ManyToOne]
         public Produto Produto { get; set; }
     }
 }
