@@ -24,10 +24,7 @@ namespace QuaneTo.Banco
             {
                 _conexao = (banco ?? _transacao).RetornConexao();
 
-                // This instance is replaced at once by Table<T>().
-                var query = new TableQuery<T>(_conexao);
-
-                query = _conexao.Table<T>();
+                var query = _conexao.Table<T>();
 
                 // With a null predicate every row is returned.
                 if (predicate != null)
@@ -87,9 +84,7 @@ namespace QuaneTo.Banco
             {
                 _conexao = (banco ?? _transacao).RetornConexao();
 
-                var query = new TableQuery<T>(_conexao);
-
-                query = _conexao.Table<T>();
+                var query = _conexao.Table<T>();
 
                 if (predicate != null)
                 {

@@ -215,7 +215,6 @@ namespace QuaneTo.Servicos
         /// <returns></returns>
         public CarrinhoItem FinalizaItem(CarrinhoItem carrinhoItem, int quantidade)
         {
-            _carrinhoItem = new CarrinhoItem();
             if (carrinhoItem == null)
             {
                 // With no item passed in, the single unfinished item is used, which is the one the
@@ -321,7 +320,6 @@ namespace QuaneTo.Servicos
         public CarrinhoItem AddObservacao(CarrinhoItem carrinhoItem, string obs, string obsDigitada = null)
         {
           
-            _carrinhoItem = new CarrinhoItem();
             if (carrinhoItem == null)
             {
                 _carrinhoItem = _reposCarrinhoItem.Consultar(x => x.ItemFinalizado == false);
@@ -441,7 +439,7 @@ namespace QuaneTo.Servicos
                     _carrinhoItemComp.CodGrupoProduto = prodComp.CodGrupoProduto;
                     // Standard ingredients start checked, meaning included; extras start
                     // unchecked.
-                    _carrinhoItemComp.IsChecked = (prodComp.tipoProdComposicao == "C") ? true : false;
+                    _carrinhoItemComp.IsChecked = prodComp.tipoProdComposicao == "C";
                     ListaComp.Add(_carrinhoItemComp);
                     _carrinhoItem.CarrinhoItemComposicao.Add(_carrinhoItemComp);
                 }

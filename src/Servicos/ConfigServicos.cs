@@ -23,10 +23,6 @@ namespace QuaneTo.Servicos
         {
             try 
             {
-                
-
-            var repositorio = new Repositorio<Config>();
-
                 var request = "{0}/domperapi/rest/servermethods/retornaconfig";
 
                 string novoEndereco = string.Format(request, Configuracoes().Endereco);
@@ -44,8 +40,6 @@ namespace QuaneTo.Servicos
                     {
                         if (response.IsSuccessStatusCode)
                         {
-                            var conn = Configuracoes();
-
                             // Ler return
                             var json = await response.Content.ReadAsStringAsync();
 
@@ -75,9 +69,7 @@ namespace QuaneTo.Servicos
             try
             {
                 var repositorio = new Repositorio<Config>();
-                Config configuracoes = new Config();
-
-                configuracoes = repositorio.ConsultarVarios().ToList().FirstOrDefault();
+                var configuracoes = repositorio.ConsultarVarios().ToList().FirstOrDefault();
 
                 if (configuracoes != null)
                     return configuracoes;

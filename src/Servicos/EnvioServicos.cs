@@ -136,7 +136,7 @@ namespace QuaneTo.Servicos
 
                 int count = carrinho.CarrinhoItem.Where(x => x.ItemEnviado == false).ToList().Count;
 
-                return count == 0 ? true : false;
+                return count == 0;
             }
             catch (Exception)
             {
@@ -231,7 +231,7 @@ namespace QuaneTo.Servicos
                     }
                 }
 
-                return carrinho.CarrinhoItem.Where(x => x.ItemEnviado == false).ToList().Count == 0 ? true : false;
+                return carrinho.CarrinhoItem.Where(x => x.ItemEnviado == false).ToList().Count == 0;
             }
             catch (Exception)
             {
@@ -255,7 +255,7 @@ namespace QuaneTo.Servicos
 
                     var result = await client.PostAsync(novoEndereco, content);
 
-                    testeEnvio = result != null && result.IsSuccessStatusCode ? true : false;
+                    testeEnvio = result != null && result.IsSuccessStatusCode;
                 }
 
                 return testeEnvio;

@@ -13,8 +13,6 @@ namespace QuaneTo.Servicos
         {
             try
             {
-                Repositorio<Usuario> _reposusuario = new Repositorio<Usuario>();
-
                 var user = new Usuario();
 
                 if (Application.Current.Properties.ContainsKey("LOGIN"))

@@ -1,6 +1,5 @@
 using QuaneTo.Servicos;
 using QuaneTo.ViewModel;
-using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -18,11 +17,11 @@ namespace QuaneTo.View
                 // The setting is read once here, so changing VisualizaMesas takes effect only when
                 // a new MenuPage is built. Both branches share the same bar colour as the side
                 // menu background.
-                Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(MesasPage))) { BarBackgroundColor = Color.FromHex("#B81E20"), BarTextColor = Color.White };
+                Detail = new NavigationPage(new MesasPage()) { BarBackgroundColor = Color.FromHex("#B81E20"), BarTextColor = Color.White };
             }
             else
             {
-                Detail = new NavigationPage((Page)Activator.CreateInstance(typeof(MesaComandaPage))) { BarBackgroundColor = Color.FromHex("#B81E20"), BarTextColor = Color.White };
+                Detail = new NavigationPage(new MesaComandaPage()) { BarBackgroundColor = Color.FromHex("#B81E20"), BarTextColor = Color.White };
 
             }
             NavigationPage.SetHasNavigationBar(this, false);
