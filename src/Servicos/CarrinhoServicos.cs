@@ -425,9 +425,9 @@ namespace QuaneTo.Servicos
                 ListaComp = new List<CarrinhoItemComposicao>();
                 // Uses the product's composition entries of the given kind ("C" or "S"); this
                 // needs the Produto navigation to be loaded on the item.
-                List<ProdutoComposicao> produto = carrinhoItem.Produto.ProdutoComposicao.Where(x => x.tipoProdComposicao == tipoComposicao).ToList();
+                List<ProdutoComposicao> composicoesProduto = carrinhoItem.Produto.ProdutoComposicao.Where(x => x.tipoProdComposicao == tipoComposicao).ToList();
 
-                foreach (var prodComp in produto)
+                foreach (var prodComp in composicoesProduto)
                 {
                     _carrinhoItemComp = new CarrinhoItemComposicao();
                     _carrinhoItemComp.CarrinhoItemId = _carrinhoItem.Id;
